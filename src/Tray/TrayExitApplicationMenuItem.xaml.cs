@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using Atheros.Toolkit.Navigability;
+
+using Wcct.Resources;
+
+namespace Wcct.Tray
+{
+    [ViewRegistration("TrayExitApplicationMenuItem")]
+    [ViewTags("TrayContextMenuItem")]
+    [ViewSortHint("Z")]
+    public partial class TrayExitApplicationMenuItem : MenuItem
+    {
+        public TrayExitApplicationMenuItem()
+        {
+            InitializeComponent();
+        }
+    }
+}
