@@ -8,8 +8,8 @@ using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Windows;
 
-using Pritebex.Toolkit;
-using Pritebex.Toolkit.Win32;
+using Atheros.Toolkit;
+using Atheros.Toolkit.Win32;
 using Pritebex.Net;
 using Microsoft.Win32;
 using Wcct.Infrastructure;

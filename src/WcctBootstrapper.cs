@@ -10,7 +10,6 @@ using Atheros.Toolkit.Logging;
 using Atheros.Toolkit.Modularity;
 using Atheros.Toolkit.Navigability;
 
-using Wcct.Generic;
 using Wcct.Infrastructure;
 using Wcct.Management;
 using Wcct.Services;

@@ -1,6 +1,6 @@
 using System.Windows;
 
-using Pritebex.Toolkit;
+using Atheros.Toolkit;
 
 namespace Wcct.About
 {

@@ -18,7 +18,6 @@ namespace Wcct.Management
     using Wcct.Infrastructure;
     using Wcct.Remoting;
     using Atheros.Toolkit;
-    using Atheros.Toolkit.Remoting;
     using System.Diagnostics.CodeAnalysis;
 
     public sealed class CommandLineService : ICommandLineService, IDisposable

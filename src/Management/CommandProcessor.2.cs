@@ -1,8 +1,8 @@
 using System.Linq;
 using System.ServiceModel;
 
-using Pritebex.Toolkit;
-using Pritebex.Toolkit.Navigability;
+using Atheros.Toolkit;
+using Atheros.Toolkit.Navigability;
 
 namespace Wcct.Management
 {

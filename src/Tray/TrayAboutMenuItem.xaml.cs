@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Pritebex.Toolkit;
-using Pritebex.Toolkit.Navigability;
+using Atheros.Toolkit;
+using Atheros.Toolkit.Navigability;
 
 namespace Wcct.Tray
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 using Atheros.Toolkit.Navigability;
 
-using Wcct.Resources;
 
 namespace Wcct.Tray
 {

@@ -4,9 +4,7 @@ using System.Windows.Controls;
 using Atheros.Toolkit.Navigability;
 using Atheros.Toolkit;
 
-using Wcct.Generic;
 using Wcct.Infrastructure;
-using Wcct.Resources;
 
 namespace Wcct.Tray
 {

@@ -22,8 +22,8 @@ namespace Wcct.Tray
 
             // Both item lists feed the enabled state, so any change to either collection
             // recomputes it.
-            statusItems.Items.CollectionChanged += StatusItemCollection_CollectionChanged;
-            actionsItems.Items.CollectionChanged += ActionItemCollection_CollectionChanged;
+            ((INotifyCollectionChanged)statusItems.Items).CollectionChanged += StatusItemCollection_CollectionChanged;
+            ((INotifyCollectionChanged)actionsItems.Items).CollectionChanged += ActionItemCollection_CollectionChanged;
         }
 
         private void StatusItemCollection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -45,6 +45,7 @@ namespace Wcct.Tray
 
         void NotifyIcon_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
+            AppCommands.OpenMainWindow.Execute(null);
         }
     }
 }

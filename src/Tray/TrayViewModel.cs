@@ -5,10 +5,10 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 
-using Pritebex.Toolkit;
-using Pritebex.Toolkit.Controls;
-using Pritebex.Toolkit.Navigability;
-using Pritebex.Toolkit.UI;
+using Atheros.Toolkit;
+using Atheros.Toolkit.Controls;
+using Atheros.Toolkit.Navigability;
+using Atheros.Toolkit.UI;
 using Wcct.Infrastructure;
 using Wcct.Services;
 
@@ -68,10 +68,10 @@ namespace Wcct.Tray
          
         private void OnTrayActivitiesCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Any item in the merged activity collection means Activating, and an empty collection
-            // means None.
+            // Any item in the merged activity collection means Active, and an empty collection
+            // means Idle.
             ActivityState = ((ISpecializedObservableCollection<object>)sender)
-                    .FirstOrDefault() == null ? TrayActivityState.None : TrayActivityState.Activating;
+                    .FirstOrDefault() == null ? TrayActivityState.Idle : TrayActivityState.Active;
         }
 
         #endregion
