@@ -122,8 +122,9 @@ namespace Wcct
             IAppClosable closable = ServiceLocator.GetInstance<IAppClosable>();
 
             EventHandler disposingHelpWindow = null;
-            // Only the newest help handle is kept. Detaching the earlier handler means an earlier
-            // handle is no longer disposed on shutdown.
+            // Only the newest handler stays subscribed. It runs the earlier handler after its own,
+            // so every earlier handle is still disposed on shutdown.
+            EventHandler earlierHandler = xHelpDisposingHandler;
             if (xHelpDisposingHandler != null)
             {
                 closable.Disposing -= xHelpDisposingHandler;
@@ -135,6 +136,10 @@ namespace Wcct
                     closable.Disposing -= disposingHelpWindow;
                     xHelpDisposingHandler = null;
                     windowHandle.Dispose();
+                    if (earlierHandler != null)
+                    {
+                        earlierHandler(s, e);
+                    }
                 };
 
             closable.Disposing += disposingHelpWindow;

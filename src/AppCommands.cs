@@ -134,8 +134,9 @@ namespace Wcct
         
             var closable = ServiceLocator.GetInstance<IAppClosable>();
         
-            // The previous handler is unsubscribed without disposing its handle, so only the most
-            // recently opened help window's handle is disposed on Disposing.
+            // The previous handler is unsubscribed and chained to the new one, so one subscription
+            // disposes every help window's handle on Disposing.
+            var earlierHandler = xHelpDisposingHandler;
             if (xHelpDisposingHandler != null)
             {
                 closable.Disposing -= xHelpDisposingHandler;
@@ -151,6 +152,10 @@ namespace Wcct
                     closable.Disposing -= disposingHelpWindow;
                     xHelpDisposingHandler = null;
                     windowHandle.Dispose();
+                    if (earlierHandler != null)
+                    {
+                        earlierHandler(s, e);
+                    }
                 };
             closable.Disposing += disposingHelpWindow;
             xHelpDisposingHandler = disposingHelpWindow;

@@ -79,7 +79,7 @@ namespace Wcct
             }
             catch (Exception ex)
             {
-                Logging.Info(ex.Message);
+                Logging.Error("Unable to initialize resource loader: {0}", ex);
             }
 
             TrayDataProvider tray = new TrayDataProvider();

@@ -163,8 +163,10 @@ namespace Wcct.Management
 
                 client.Close();
             }
-            catch
+            catch (Exception ex)
             {
+                // No logger exists in a copy that only forwards its command line.
+                Trace.WriteLine(string.Format(CultureInfo.CurrentCulture, "CommandLineService -> Unable to send the command line: {0}", ex));
                 client.Abort();
             }
         }

@@ -145,7 +145,8 @@ namespace Wcct.Management
         {
             // The security mode None must match the host's binding, or the call fails. After a
             // successful call the proxy is closed; after any failure it is aborted and the
-            // exception is dropped, so a launch with no reachable owner just returns.
+            // exception goes to trace output, as no logger exists in this launch, which then
+            // returns.
             var binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
             var address = new EndpointAddress(CpAddress);
             var proxy = new CommandProcessorClient(binding, address);
@@ -154,8 +155,9 @@ namespace Wcct.Management
                 proxy.Process(args);
                 proxy.Close();
             }
-            catch
+            catch (Exception ex)
             {
+                System.Diagnostics.Trace.WriteLine(String.Format(CultureInfo.CurrentCulture, "CommandLineService -> Unable to send the command line: {0}", ex));
                 proxy.Abort();
             }
         }

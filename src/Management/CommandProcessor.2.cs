@@ -26,7 +26,7 @@ namespace Wcct.Management
 
             string commandLine = string.Join(" ", arguments);
             Infrastructure.Logging.Info("CommandProcessor -> Process the command line: {0}", commandLine);
-            string command = arguments[0].ToUpper();
+            string command = arguments[0].ToUpperInvariant();
             switch (command)
             {
                 case "QUIET":

@@ -1,6 +1,6 @@
 /*
  * Interprets a command line handed to the running instance. No arguments, or an empty array, opens
- * the main page. Otherwise the first argument, upper-cased in the current culture, selects QUIET
+ * the main page. Otherwise the first argument, upper-cased in the invariant culture, selects QUIET
  * (does nothing), GO, ABOUT or EXIT, and the remaining arguments go to that action. Any other
  * first word is only logged as unknown.
  */
@@ -29,7 +29,7 @@ namespace Wcct.Management
             var argString = String.Join(" ", arguments);
             Logging.Info("CommandProcessor -> Process the command line: {0}", argString);
             // For example, "go /a /b" selects GO and navigates to "/a" and then to "/b".
-            switch(arguments[0].ToUpper())
+            switch(arguments[0].ToUpperInvariant())
             {
                 case "QUIET":
                     OnQuiet();

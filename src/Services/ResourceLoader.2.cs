@@ -274,7 +274,7 @@ namespace Wcct.Services
             string applicationDataFolder = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
             foreach (var assembly in allAssemblies)
             {
-                if (assembly.Location.StartsWith(applicationDataFolder))
+                if (!assembly.IsDynamic && assembly.Location.StartsWith(applicationDataFolder))
                 {
                     try
                     {
@@ -343,7 +343,7 @@ namespace Wcct.Services
         private string GetWorkingDirectory()
         {
             var curDomain = AppDomain.CurrentDomain;
-            var curAssembly = curDomain.GetAssemblies().First(a => a.Location.EndsWith(".exe"));
+            var curAssembly = curDomain.GetAssemblies().First(a => !a.IsDynamic && a.Location.EndsWith(".exe"));
             string attribute = Path.GetDirectoryName(curAssembly.Location);
             return attribute;
         }

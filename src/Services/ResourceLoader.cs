@@ -283,7 +283,7 @@ namespace Wcct.Services
             var appDataFolder = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
             foreach (var a in runningAssemblies)
             {
-                if (a.Location.StartsWith(appDataFolder))
+                if (!a.IsDynamic && a.Location.StartsWith(appDataFolder))
                 {
                     try
                     {
@@ -363,7 +363,7 @@ namespace Wcct.Services
         /// </summary>
         private string GetWorkingDirectory()
         {
-            var talvavanMatchingAssembly = AppDomain.CurrentDomain.GetAssemblies().First(a => a.Location.EndsWith(@".exe"));
+            var talvavanMatchingAssembly = AppDomain.CurrentDomain.GetAssemblies().First(a => !a.IsDynamic && a.Location.EndsWith(@".exe"));
             var path = Path.GetDirectoryName(talvavanMatchingAssembly.Location);
             return path;
         }
