@@ -124,17 +124,17 @@ namespace Wcct
             EventHandler disposingHelpWindow = null;
             // Only the newest handler stays subscribed. It runs the earlier handler after its own,
             // so every earlier handle is still disposed on shutdown.
-            EventHandler earlierHandler = xHelpDisposingHandler;
-            if (xHelpDisposingHandler != null)
+            EventHandler earlierHandler = helpDisposingHandler;
+            if (helpDisposingHandler != null)
             {
-                closable.Disposing -= xHelpDisposingHandler;
-                xHelpDisposingHandler = null;
+                closable.Disposing -= helpDisposingHandler;
+                helpDisposingHandler = null;
             }
             disposingHelpWindow = (s, e) =>
                 {
                     // The handler removes itself before disposing, so it runs at most once.
                     closable.Disposing -= disposingHelpWindow;
-                    xHelpDisposingHandler = null;
+                    helpDisposingHandler = null;
                     windowHandle.Dispose();
                     if (earlierHandler != null)
                     {
@@ -143,11 +143,11 @@ namespace Wcct
                 };
 
             closable.Disposing += disposingHelpWindow;
-            xHelpDisposingHandler = disposingHelpWindow;
+            helpDisposingHandler = disposingHelpWindow;
 
             return true;
         }
-        private static EventHandler xHelpDisposingHandler = null;
+        private static EventHandler helpDisposingHandler = null;
 
         #endregion
     }

@@ -119,7 +119,7 @@ namespace Wcct
         /// Holds the Disposing handler currently subscribed for the latest help window, or null
         /// when none is pending.
         /// </summary>
-        private static EventHandler xHelpDisposingHandler;
+        private static EventHandler helpDisposingHandler;
         
         /// <summary>
         /// Returns false for a null handle and true once the handle is tied to the closable's
@@ -136,11 +136,11 @@ namespace Wcct
         
             // The previous handler is unsubscribed and chained to the new one, so one subscription
             // disposes every help window's handle on Disposing.
-            var earlierHandler = xHelpDisposingHandler;
-            if (xHelpDisposingHandler != null)
+            var earlierHandler = helpDisposingHandler;
+            if (helpDisposingHandler != null)
             {
-                closable.Disposing -= xHelpDisposingHandler;
-                xHelpDisposingHandler = null;
+                closable.Disposing -= helpDisposingHandler;
+                helpDisposingHandler = null;
             }
             
             EventHandler disposingHelpWindow = null;
@@ -150,7 +150,7 @@ namespace Wcct
                 (s, e) =>
                 {
                     closable.Disposing -= disposingHelpWindow;
-                    xHelpDisposingHandler = null;
+                    helpDisposingHandler = null;
                     windowHandle.Dispose();
                     if (earlierHandler != null)
                     {
@@ -158,7 +158,7 @@ namespace Wcct
                     }
                 };
             closable.Disposing += disposingHelpWindow;
-            xHelpDisposingHandler = disposingHelpWindow;
+            helpDisposingHandler = disposingHelpWindow;
         
             return true;
         }

@@ -140,20 +140,20 @@ namespace Wcct
         {
             get
             {
-                using (WlanAdapterManager adaptManager = new WlanAdapterManager())
+                using (WlanAdapterManager adapterManager = new WlanAdapterManager())
                 {
                     // Only the first adapter is considered. Any further adapters are ignored.
-                    IWlanAdapter adapter = adaptManager.Adapters.FirstOrDefault();
+                    IWlanAdapter adapter = adapterManager.Adapters.FirstOrDefault();
 
                     if (adapter != null)
                     {
                         // 4d36e972-e325-11ce-bfc1-08002be10318
                         Guid netAdapterClassGuid = new Guid(0x4d36e972, 0xe325, 0x11ce, 0xbf, 0xc1, 0x08, 0x00, 0x2b, 0xe1, 0x03, 0x18);
-                        using (SetupDeviceInformationSet deviceInforSet = new SetupDeviceInformationSet(
+                        using (SetupDeviceInformationSet deviceInfoSet = new SetupDeviceInformationSet(
                             netAdapterClassGuid,
                             null, SetupDeviceInformationSetFilterType.Present | SetupDeviceInformationSetFilterType.AllClasses))
                         {
-                            foreach (ISetupDeviceInformation deviceInfo in deviceInforSet)
+                            foreach (ISetupDeviceInformation deviceInfo in deviceInfoSet)
                             {
                                 // Devices without a driver key cannot be looked up, so they are
                                 // skipped.
@@ -164,13 +164,13 @@ namespace Wcct
                                     try
                                     {
 
-                                        NetworkDeviceInformation networkDeviceInforProperty = new NetworkDeviceInformation(deviceInfo.DriverKey);
-                                        if (networkDeviceInforProperty.CfgInstanceId == adapter.Id)
+                                        NetworkDeviceInformation networkDeviceInfo = new NetworkDeviceInformation(deviceInfo.DriverKey);
+                                        if (networkDeviceInfo.CfgInstanceId == adapter.Id)
                                         {
-                                            ServiceInformation deviceInforService = new ServiceInformation(deviceInfo.ServiceName);
+                                            ServiceInformation serviceInfo = new ServiceInformation(deviceInfo.ServiceName);
                                             // Returning inside the using blocks still disposes
                                             // both the device set and the adapter manager.
-                                            return deviceInforService.ImagePath;
+                                            return serviceInfo.ImagePath;
                                         }
                                     }
                                     catch (Exception e)

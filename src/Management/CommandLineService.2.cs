@@ -98,7 +98,7 @@ namespace Wcct.Management
                 throw new InvalidOperationException("The command line service has been run already.");
             }
 
-            ICommandProcessor cp = CreateCommmandProcessor();
+            ICommandProcessor cp = CreateCommandProcessor();
 
             // A singleton instance host lets ProcessCommandLine reach the same processor object
             // that the pipe calls use.
@@ -144,7 +144,7 @@ namespace Wcct.Management
             }
         }
 
-        private ICommandProcessor CreateCommmandProcessor()
+        private ICommandProcessor CreateCommandProcessor()
         {
             return new CommandProcessor();
         }

@@ -49,7 +49,7 @@ namespace Wcct.Management
                 throw new InvalidOperationException("The command line service has been run already.");
             }
 
-            var commandProcessor = CreateCommmandProcessor();
+            var commandProcessor = CreateCommandProcessor();
             // Hosting an existing object requires the service to use InstanceContextMode.Single,
             // which CommandProcessor declares.
             _commandProcessorHost = new ServiceHost(commandProcessor, BaseAddress);
@@ -93,7 +93,7 @@ namespace Wcct.Management
             }
         }
 
-        private ICommandProcessor CreateCommmandProcessor()
+        private ICommandProcessor CreateCommandProcessor()
         {
             return new CommandProcessor();
         }

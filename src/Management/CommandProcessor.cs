@@ -63,10 +63,10 @@ namespace Wcct.Management
 
         private void OnGoAction(string[] uriStrings)
         {
-            var ns = Atheros.Toolkit.ServiceLocator.GetInstance<Atheros.Toolkit.Navigability.INavigationService>();
-            foreach (var us in uriStrings)
+            var navigationService = Atheros.Toolkit.ServiceLocator.GetInstance<Atheros.Toolkit.Navigability.INavigationService>();
+            foreach (var uriString in uriStrings)
             {
-                ns.SendOrPostNavigate(us);
+                navigationService.SendOrPostNavigate(uriString);
             }
         }
 

@@ -5,7 +5,7 @@ using Wcct.Tray;
 namespace Wcct.Services
 {
     /// <summary>
-    /// Application 层的 TrayAreaViewModel 对应的数据提供者。
+    /// Application 层的 TrayViewModel 对应的数据提供者。
     /// </summary>
     public interface ITrayDataProvider
     {

@@ -363,8 +363,8 @@ namespace Wcct.Services
         /// </summary>
         private string GetWorkingDirectory()
         {
-            var talvavanMatchingAssembly = AppDomain.CurrentDomain.GetAssemblies().First(a => !a.IsDynamic && a.Location.EndsWith(@".exe"));
-            var path = Path.GetDirectoryName(talvavanMatchingAssembly.Location);
+            var exeAssembly = AppDomain.CurrentDomain.GetAssemblies().First(a => !a.IsDynamic && a.Location.EndsWith(@".exe"));
+            var path = Path.GetDirectoryName(exeAssembly.Location);
             return path;
         }
 

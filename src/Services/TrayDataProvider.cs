@@ -49,15 +49,15 @@ namespace Wcct.Services
         }
 
         public void AddIndicationCollection(
-            ISpecializedObservableCollection<Indication> activities)
+            ISpecializedObservableCollection<Indication> indications)
         {
-            _indications.AddMergedCollection(activities);
+            _indications.AddMergedCollection(indications);
         }
 
         public bool RemoveIndicationCollection(
-            ISpecializedObservableCollection<Indication> activities)
+            ISpecializedObservableCollection<Indication> indications)
         {
-            return _indications.RemoveMergedCollection(activities);
+            return _indications.RemoveMergedCollection(indications);
         }
 
         public void AddIndication(Indication indication)

@@ -29,7 +29,7 @@ namespace Wcct.Tray
         /// Main window factory. InitialMainWindow restores the saved placement on creation, and
         /// ClosingMainWindow saves it on close.
         /// </summary>
-        private WindowExpression _exploerExpression = WindowExpression.Build<MainWindow>(
+        private WindowExpression _explorerExpression = WindowExpression.Build<MainWindow>(
             InitialMainWindow, ClosingMainWindow);
 
         /// <summary>
@@ -176,9 +176,9 @@ namespace Wcct.Tray
             }
         }
 
-        private void OnTrayDataProviderBalloonTipChanged(object sender, BalloonTipChangedEventArgs balloonTip)
+        private void OnTrayDataProviderBalloonTipChanged(object sender, BalloonTipChangedEventArgs e)
         {
-            BalloonTip = balloonTip.Tip;
+            BalloonTip = e.Tip;
         }
 
         #endregion
@@ -251,7 +251,7 @@ namespace Wcct.Tray
             var request = e.Context != null ? e.Context.Request : string.Empty;
             if( NavigationContextExtensions.AreNavigationRequestEqual(request, "RootContent") )
             {
-                _exploerExpression.ExecuteAndShow();
+                _explorerExpression.ExecuteAndShow();
             }
         }
 
@@ -309,7 +309,7 @@ namespace Wcct.Tray
         {
             if (closeAction == null)
             {
-                throw new ArgumentNullException("cleanUpAction");
+                throw new ArgumentNullException("closeAction");
             }
             _closeTasks.Add(closeAction);
         }
@@ -352,7 +352,7 @@ namespace Wcct.Tray
 
         private void CloseApplication()
         {
-            _exploerExpression.Close();
+            _explorerExpression.Close();
             Application.Current.Shutdown();
         }
 
