@@ -21,7 +21,6 @@ namespace Wcct
     using Atheros.Toolkit.Win32;
     using Atheros.Toolkit.Controls;
     using Atheros.Toolkit.Navigability;
-    using IDisposable = System.IDisposable;
 
     public static class AppCommands
     {
@@ -49,7 +48,7 @@ namespace Wcct
             {
                 // When no "MainWindowUri" setting exists, the navigator page URI shown here is
                 // used.
-                var uriString = Settings.AppGet<string>("MainWindowUri", "/RootContent/Go/NavigatorPage");
+                var uriString = Settings.AppGet<string>("MainWindowUri", Settings.NavigatorPageUri);
                 navigationService.SendOrPostNavigate(uriString); // Show navigator page as main window
             }
         }

@@ -61,7 +61,7 @@ namespace Wcct
 
             // Hooked here rather than earlier so unhandled exceptions are logged through the
             // logger that was just set up.
-            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(OnAppDomainUnhandledException);
+            AppDomain.CurrentDomain.UnhandledException += OnAppDomainUnhandledException;
         }
 
         private void OnAppDomainUnhandledException(object sender, UnhandledExceptionEventArgs e)

@@ -320,10 +320,9 @@ namespace Wcct.Services
         /// </summary>
         private ResourceDictionary LoadLocalizationResource(string id, Assembly targetAssembly)
         {
-            ResourceDictionary result = null;
             var cultureName = (CurrentCulture != null) ? CurrentCulture.Name : DEFAULT_CULTURE_NAME;
 
-            result = new ResourceDictionary();
+            var result = new ResourceDictionary();
             try
             {
                 result.Source = GetLocalizationResourceUri(id, cultureName, targetAssembly);
@@ -352,9 +351,8 @@ namespace Wcct.Services
             // turns into the pack URI.
             string relativeUri = String.Format("{0}{1}.{2}{3}", LOCALIZATION_FOLDER, id, cultureName, LOCALIZATION_FILE_TYPE);
             
-            var resourceAssembly = (targetAssembly ?? Application.ResourceAssembly);
-            var uri = resourceAssembly.GetFullPackUri(relativeUri);
-            return uri;
+            var resourceAssembly = targetAssembly ?? Application.ResourceAssembly;
+            return resourceAssembly.GetFullPackUri(relativeUri);
         }
 
         /// <summary>
@@ -364,8 +362,7 @@ namespace Wcct.Services
         private string GetWorkingDirectory()
         {
             var exeAssembly = AppDomain.CurrentDomain.GetAssemblies().First(a => !a.IsDynamic && a.Location.EndsWith(@".exe"));
-            var path = Path.GetDirectoryName(exeAssembly.Location);
-            return path;
+            return Path.GetDirectoryName(exeAssembly.Location);
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace Wcct.Tray
             NotifyIcon notifyIcon = sender as NotifyIcon;
             if (notifyIcon != null)
             {
-                BalloonTip balloonTip = (e.NewValue as BalloonTip);
+                BalloonTip balloonTip = e.NewValue as BalloonTip;
                 if (balloonTip != null)
                 {
                     // The Icon value is cast straight to ToolTipIcon, so the two enums must keep

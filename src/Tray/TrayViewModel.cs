@@ -47,9 +47,9 @@ namespace Wcct.Tray
 
         #region Activity
 
-        //
-        // Summary:
-        //     To build the tray activity state.
+        /// <summary>
+        /// To build the tray activity state.
+        /// </summary>
         public TrayActivityState ActivityState
         {
             get
@@ -193,7 +193,7 @@ namespace Wcct.Tray
         {
             // Provide the previous MainWindow settings if provided
             Rect? userMainWindowBounds = Settings.UserMainWindowBounds;
-            if (userMainWindowBounds.HasValue && userMainWindowBounds.HasValue)
+            if (userMainWindowBounds.HasValue)
             {
                 window.Left = userMainWindowBounds.Value.X;
                 window.Top = userMainWindowBounds.Value.Y;
